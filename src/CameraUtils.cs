@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class CameraUtils : MonoBehaviour {
+
+    // 相机最大高度，即设置完全缩小后的屏幕高度。
+    public float maxPixelHeight = 214;
+
+    // 大部分Unity资源是以每单位为基础，原版Unity图像编辑器中的默认设置是100。
+    public float pixelToUnit = 100;
+
+    // PPU（Pixels Per Unit）表示单位像素数，如果资源设置中的值小于100，则应将该变量按比例放大到大于100。
+    public float PPU = 10;
+
+    private void Awake() {
+        UpdateCamera();
+    }
+
+    private void Update() {
+        UpdateCamera();
+    }
+
+    /// <summary>
+    /// Screen height cancels out, so the size is always 0.5 / PPU; with PPU 10 that is 0.05.
+    /// </summary>
+    private void UpdateCamera() {
+        float screenHeight = Screen.height ;
+
+        // 根据目标屏幕高度及期望比例计算相机尺寸。
+        float orthoSize = Screen.height / (screenHeight * PPU) * 0.5f;
+        Camera.main.orthographicSize = orthoSize;
+    }
+}
