@@ -96,7 +96,7 @@ else
             starMapAvail = true;
         }
         if (col.name == "trigger_Cockpit") {
-            if (StarMap.entity.shipState == StarMap.ShipState.Orbit) Writer.entity.ShowMessage("Press space to fly to planet");
+            if (StarMap.entity.shipState == StarMap.ShipState.InSpace) Writer.entity.ShowMessage("Press space to fly to planet");
             if (StarMap.entity.shipState == StarMap.ShipState.Landed) Writer.entity.ShowMessage("Press space to fly to orbit");
             flyAvail = true;
         }
