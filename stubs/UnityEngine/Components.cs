@@ -118,6 +118,7 @@ namespace UnityEngine {
 		public static float GetAxisRaw (string axisName) { return axes.GetValueOrDefault (axisName); }
 		public static bool GetButtonDown (string buttonName) { return buttonsDown.Contains (buttonName); }
 		public static bool GetKeyDown (KeyCode key) { return keysDown.Contains (key); }
+		public static void SetAxis (string axisName, float value) { axes[axisName] = value; }
 	}
 
 	public static class Debug {

@@ -50,9 +50,9 @@ namespace UnityEngine {
 			switch (words[0]) {
 			case "left": case "right": case "up": case "down":
 				string axis = words[0] == "left" || words[0] == "right" ? "Horizontal" : "Vertical";
-				Input.axes[axis] = words[0] == "left" || words[0] == "down" ? -1f : 1f;
+				Input.SetAxis (axis, words[0] == "left" || words[0] == "down" ? -1f : 1f);
 				Frames (frames);
-				Input.axes.Remove (axis);
+				Input.SetAxis (axis, 0f);
 				Frames (1);
 				break;
 			case "space":
@@ -134,7 +134,7 @@ namespace UnityEngine {
 
 		/// <summary>Calls a script's message method, whatever its access, as the engine does.</summary>
 		internal static void Send (MonoBehaviour b, string message, params object[] args) {
-			if (b.destroyed || b.gameObject.destroyed) return;
+			if (!b) return;
 			Type type = b.GetType ();
 			if (!messages.TryGetValue ((type, message), out MethodInfo m)) {
 				messages[(type, message)] = m = type.GetMethod (message, Flags);

@@ -12,7 +12,7 @@ namespace UnityEngine {
 		public virtual string name { get; set; }
 
 		public static implicit operator bool (Object o) {
-			return o != null && !o.destroyed;
+			return o != null && !(o is Component c ? c.gameObject : o).destroyed;
 		}
 
 		/// <summary>A clone of the object with its components and children; behaviours on it get Awake.</summary>
@@ -193,12 +193,6 @@ namespace UnityEngine {
 		public Vector3 position {
 			get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
 			set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
-		}
-
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild (int index) {
-			return children[index];
 		}
 	}
 
