@@ -20,13 +20,13 @@ public class CameraUtils : MonoBehaviour {
     }
 
     /// <summary>
-    /// Screen height cancels out, so the size is always 0.5 / PPU; with PPU 10 that is 0.05.
+    /// The camera shows maxPixelHeight pixels at PPU pixels per unit; 10.7 with the defaults.
     /// </summary>
     private void UpdateCamera() {
         float screenHeight = Screen.height ;
 
         // 根据目标屏幕高度及期望比例计算相机尺寸。
-        float orthoSize = Screen.height / (screenHeight * PPU) * 0.5f;
+        float orthoSize = maxPixelHeight / PPU * 0.5f;
         Camera.main.orthographicSize = orthoSize;
     }
 }

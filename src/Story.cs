@@ -123,14 +123,12 @@ public class Story : MonoBehaviour {
 
 		while(i < dialogues.Length) {
 			
-			// Hides the text instantly so each element starts invisible; with fadeTime 0 it stays
-			// hidden while its text is set.
+			// Hides the text instantly so each element starts invisible; the fade-in shows it, at
+			// once with fadeTime 0.
 			storyText.CrossFadeAlpha(0f, 0f, true);
 			yield return new WaitForSeconds(dialogues[i].timeToStart);
 			
-			if(dialogues[i].fadeTime != 0) {
-				storyText.CrossFadeAlpha(1f, dialogues[i].fadeTime, false);
-			}
+			storyText.CrossFadeAlpha(1f, dialogues[i].fadeTime, false);
 			
 			storyText.text = dialogues[i].name;
 			yield return new WaitForSeconds(dialogues[i].timeToEnd);

@@ -28,6 +28,9 @@ public class Aud : MonoBehaviour
     {
         GameObject temporaryAudioHost = new GameObject("LoopAudio");//создаёт игровой объект.
         AudioSource audioSource = temporaryAudioHost.AddComponent<AudioSource>();//прикрепляет к нему звуковой источник.
+        audioSource.clip = AudioClip;
+        audioSource.volume = volume;
+        audioSource.loop = true;
         audioSource.Play();//запускает воспроизведение звуков.
          
         return audioSource;//возвращает этот источник.
