@@ -85,10 +85,10 @@ namespace UnityEngine {
 		internal GameObject Copy (Transform parent) {
 			GameObject copy = new GameObject (name + (parent == null ? "(Clone)" : ""));
 			copy.activeSelf = activeSelf;
+			copy.transform.parent = parent;
 			copy.transform.localPosition = transform.localPosition;
 			copy.transform.localScale = transform.localScale;
 			copy.transform.eulerAngles = transform.eulerAngles;
-			copy.transform.parent = parent;
 			foreach (Component c in components.Skip (1)) {
 				Component clone = c.CloneTo (copy);
 				copy.components.Add (clone);
