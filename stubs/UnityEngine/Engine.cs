@@ -145,15 +145,16 @@ namespace UnityEngine {
 		/// <summary>Bodies move by velocity, force and drag; box overlaps with triggers send the trigger messages to both objects.</summary>
 		static void Physics () {
 			float dt = Time.deltaTime;
-			List<Collider2D> colliders = objects.Where (o => o.activeInHierarchy).SelectMany (o => o.components.OfType<Collider2D> ()).ToList ();
+			List<GameObject> active = objects.Where (o => o.activeInHierarchy).ToList ();
+			List<BoxCollider2D> triggers = active.SelectMany (o => o.components.OfType<BoxCollider2D> ()).Where (c => c.isTrigger).ToList ();
 			HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)> ();
-			foreach (Rigidbody2D body in objects.Where (o => o.activeInHierarchy).Select (o => o.GetComponent<Rigidbody2D> ()).Where (r => r != null)) {
+			foreach (Rigidbody2D body in active.Select (o => o.GetComponent<Rigidbody2D> ()).Where (r => r != null)) {
 				body.velocity = (body.velocity + body.force * dt) * (1f / (1f + body.drag * dt));
 				body.force = new Vector2 (0f, 0f);
 				body.transform.position += (Vector3)(body.velocity * dt);
 				BoxCollider2D own = body.GetComponent<BoxCollider2D> ();
 				if (own == null) continue;
-				foreach (BoxCollider2D trigger in colliders.OfType<BoxCollider2D> ().Where (c => c.isTrigger && c != own)) {
+				foreach (BoxCollider2D trigger in triggers.Where (c => c != own)) {
 					Vector3 d = trigger.transform.position - own.transform.position;
 					if (Math.Abs (d.x) * 2f < own.size.x + trigger.size.x && Math.Abs (d.y) * 2f < own.size.y + trigger.size.y) now.Add ((own, trigger));
 				}
