@@ -423,7 +423,7 @@ public class StarMap : MonoBehaviour {
 
 	public IEnumerator FlyToSequence () {
 		if (curPlanetGO) Destroy (curPlanetGO);
-		curPlanetGO = Instantiate (planetPrefabs[currentStar.planetPrefabNum]) as GameObject;
+		curPlanetGO = Instantiate (planetPrefabs[destinationStar.planetPrefabNum]) as GameObject;
 		Transform t = curPlanetGO.transform;
 		// Normalizing a point from insideUnitCircle gives a random direction on the unit circle,
 		// so the planet starts exactly 15 units from the origin.
@@ -481,7 +481,7 @@ public class StarMap : MonoBehaviour {
 			}
 		}
 		
-		if (currentStar.beenThere) {
+		if (destinationStar.beenThere) {
 			Writer.entity.ShowMessage ("Toasters already sold there");
 			Aud.Play2D (errorClip, errorVolume);
 			return;
@@ -496,9 +496,9 @@ public class StarMap : MonoBehaviour {
 		guyState = GuyState.GoingToFaceoff;
 		Aud.Play2D (doorClip, doorVolume);
 		if (alienLeaderGO != null) Destroy (alienLeaderGO);
-		alienLeaderGO = Instantiate (species[currentStar.speciesNum].leaderPrefab) as GameObject;
+		alienLeaderGO = Instantiate (species[destinationStar.speciesNum].leaderPrefab) as GameObject;
 		alienLeaderGO.transform.position = alienLeaderPivot.position;
-		alienMinions.color = species[currentStar.speciesNum].skinColor;
+		alienMinions.color = species[destinationStar.speciesNum].skinColor;
 		Movement.entity.input = false;
 		yield return new WaitForSeconds (1f);
 		Aud.Play2D (walkingClip, walkingVolume);
@@ -507,8 +507,6 @@ public class StarMap : MonoBehaviour {
 		// Sorting order -1 draws the character behind the ship while walking out; ReturnToShip
 		// restores it to 1 once back inside.
 		ani.GetComponent<SpriteRenderer>().sortingOrder = -1;
-		float strideTime = 3f;
-		float cameraTime = 2f;
 		guyT.position = behindTheShipPivot.position;
 		guyT.DOMove (faceOffWalkTarget.position, strideTime).SetEase(Ease.InOutSine);
 		ani.SetBool ("outside", true);
@@ -536,8 +534,6 @@ public class StarMap : MonoBehaviour {
 		yield return null;
 		ani.SetBool ("handSequence", false);
 		ani.GetComponent<SpriteRenderer>().sortingOrder = -1;
-		float strideTime = 3f;
-		float cameraTime = 2f;
 		ani.transform.DOMove (behindTheShipPivot.position, strideTime).SetEase(Ease.InOutSine);
 		ani.SetBool ("outside", true);
 		yield return null;
@@ -643,12 +639,12 @@ public class StarMap : MonoBehaviour {
 		// atGesture indexes the first ritual's sequence; it is reset to zero in AlienOutcome once
 		// the sequence length is reached, so it stays in range only while that reset runs before
 		// the next gesture.
-		if (currentStar.rituals[0].sequence[atGesture] != gesture) allFine = false;
-		Debug.Log ("HandGestureSequence > Correct is: " + currentStar.rituals[0].sequence[atGesture] + ", you did: " + gesture);
+		if (destinationStar.rituals[0].sequence[atGesture] != gesture) allFine = false;
+		Debug.Log ("HandGestureSequence > Correct is: " + destinationStar.rituals[0].sequence[atGesture] + ", you did: " + gesture);
 		atGesture++;
 		// A wrong gesture does not end the ritual early: allFine stays false and the outcome is
 		// decided only after as many gestures as the sequence holds.
-		if (atGesture >= currentStar.rituals[0].sequence.Count) {
+		if (atGesture >= destinationStar.rituals[0].sequence.Count) {
 			AlienOutcome ();
 		}
 	}
@@ -690,14 +686,14 @@ public class StarMap : MonoBehaviour {
 
 	IEnumerator MissionSuccess () {
 		yield return new WaitForSeconds (1f);
-		Writer.entity.ShowMessage ("The leader is happy! " + string.Format ("{0:n0}", currentStar.population) + " tosters sold");
-		currentStar.starMapSprite.GetComponent<SpriteRenderer>().color = Color.green;
+		Writer.entity.ShowMessage ("The leader is happy! " + string.Format ("{0:n0}", destinationStar.population) + " tosters sold");
+		destinationStar.starMapSprite.GetComponent<SpriteRenderer>().color = Color.green;
 		Aud.Play2D (cashClip, cashVolume);
-		toastersSold += currentStar.population;
+		toastersSold += destinationStar.population;
 		toasterCounter.text = string.Format("{0:n0}", toastersSold);
 		// Marking beenThere blocks leaving the ship on this planet again and is the reason shown
 		// when no destination is set.
-		currentStar.beenThere = true;
+		destinationStar.beenThere = true;
 		yield return new WaitForSeconds (1f);
 		// ReturnToShip exits at once unless guyState is PerformingRitual, and AlienOutcome already
 		// set it to ReturningToShip, so it is put back just before the coroutine starts.

@@ -91,6 +91,12 @@ public class GameTests {
 		Assert.Equal (species.leaderPrefab.name + "(Clone)", StarMap.entity.alienLeaderGO.name);
 		Assert.Equal (species.skinColor, StarMap.entity.alienMinions.color);
 		Play.Near (Play.Find ("leader pivot").position, StarMap.entity.alienLeaderGO.transform.position);
+		// The cursor moved on after the destination was set: the leader and his greeting are still the destination's.
+		Play.Game (Play.AtLeader.Replace ("space\nesc", "space\nright\nesc"));
+		Assert.Equal (species.leaderPrefab.name + "(Clone)", StarMap.entity.alienLeaderGO.name);
+		Play.Then (Play.Greeting (0));
+		Play.Then ("wait 2");
+		Assert.Contains ("message: The leader is happy! " + StarMap.entity.stars[0].population.ToString ("n0") + " tosters sold", Play.Screen);
 	}
 
 	[Fact]
