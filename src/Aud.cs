@@ -24,11 +24,11 @@ public class Aud : MonoBehaviour
         Destroy(temporaryAudioHost, clip.length/ pitch);
     }
 
-    public static AudioSource CreateSource2D(AudioClip AudioClip, float volume)
+    public static AudioSource CreateSource2D(AudioClip clip, float volume)
     {
         GameObject temporaryAudioHost = new GameObject("LoopAudio");//создаёт игровой объект.
         AudioSource audioSource = temporaryAudioHost.AddComponent<AudioSource>();//прикрепляет к нему звуковой источник.
-        audioSource.clip = AudioClip;
+        audioSource.clip = clip;
         audioSource.volume = volume;
         audioSource.loop = true;
         audioSource.Play();//запускает воспроизведение звуков.
