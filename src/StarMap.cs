@@ -238,7 +238,7 @@ public class StarMap : MonoBehaviour {
 		for (int y = 0; y < gridHeight; y++) {
 			for (int x = 0; x < gridWidth; x++) {
 				GameObject starFieldCell;
-				starFieldCell = Instantiate (starFieldCellPrefab) as GameObject;
+				starFieldCell = Instantiate (starFieldCellPrefab);
 
 				starFieldCell.transform.parent = starFieldRoot;
 				starFieldCell.transform.localScale = Vector3.one * (cellHeight*2.9f);
@@ -257,18 +257,18 @@ public class StarMap : MonoBehaviour {
 				newStar.CreateRituals ();
 				newStar.skinColor = HSVToRGB (Random.value, 1.3473685f, 1.2610837438423645320197044334975f);
 				
-				GameObject newPlanetShrine;
-				newPlanetShrine = Instantiate (planetMapPrefab) as GameObject;
-				newPlanetShrine.transform.parent = starFieldRoot;
+				GameObject newPlanetMap;
+				newPlanetMap = Instantiate (planetMapPrefab);
+				newPlanetMap.transform.parent = starFieldRoot;
 				// The wiggle margin keeps each star at least starWiggleFlat inside its cell, so
 				// neighbouring stars never cross cell borders; the margin must stay below half the
 				// cell size or the range inverts.
-				float xWiggle = Random.Range (0f + starWiggleFlat,cellWidth - starWiggleFlat);;
-				float yWiggle = Random.Range (0f + starWiggleFlat,cellHeight - starWiggleFlat);;
+				float xWiggle = Random.Range (0f + starWiggleFlat,cellWidth - starWiggleFlat);
+				float yWiggle = Random.Range (0f + starWiggleFlat,cellHeight - starWiggleFlat);
 				Vector3 starPos = new Vector3 (x * cellWidth + xWiggle, y * cellHeight + yWiggle);
-				newPlanetShrine.transform.localPosition = starPos;
+				newPlanetMap.transform.localPosition = starPos;
 				
-				newStar.starMapSprite = newPlanetShrine.transform;
+				newStar.starMapSprite = newPlanetMap.transform;
 
 				stars.Add (newStar);
 			}
@@ -365,9 +365,9 @@ public class StarMap : MonoBehaviour {
 		// movesStartPivot.
 		float division = 5f / 8f;
 		for (int i = 0; i < s.rituals[0].sequence.Count; i++) {
-			Vector3 movePos = Vector3.right * (float)i * division;
+			Vector3 movePos = Vector3.right * i * division;
 			GameObject moveObj; 
-			moveObj = Instantiate(movesPrefabs[s.rituals[0].sequence[i]]) as GameObject;
+			moveObj = Instantiate(movesPrefabs[s.rituals[0].sequence[i]]);
 			moveObj.transform.parent = movesStartPivot;
 			moveObj.transform.localPosition = movePos;
 			movesArrowsObjects.Add (moveObj);
@@ -423,11 +423,11 @@ public class StarMap : MonoBehaviour {
 
 	public IEnumerator FlyToSequence () {
 		if (curPlanetGO) Destroy (curPlanetGO);
-		curPlanetGO = Instantiate (planetPrefabs[destinationStar.planetPrefabNum]) as GameObject;
+		curPlanetGO = Instantiate (planetPrefabs[destinationStar.planetPrefabNum]);
 		Transform t = curPlanetGO.transform;
 		// Normalizing a point from insideUnitCircle gives a random direction on the unit circle,
-		// so the planet starts exactly 15 units from the origin.
-		Vector3 offScreenPos = Random.insideUnitCircle.normalized * 15f;
+		// so the planet starts exactly offScreenPointDistance units from the origin.
+		Vector3 offScreenPos = Random.insideUnitCircle.normalized * offScreenPointDistance;
 		t.position = offScreenPos;
 		t.DOMove (Vector3.zero, planetMoveTime).SetEase (planetMoveInEase);
 		yield return new WaitForSeconds (planetScaleDelay);
@@ -458,7 +458,7 @@ public class StarMap : MonoBehaviour {
 		Transform t = curPlanetGO.transform;
 		t.DOScale (planetStartScale, planetMoveTime).SetEase (planetScaleEase);
 		yield return new WaitForSeconds (planetScaleDelay);
-		Vector3 offScreenPos = Random.insideUnitCircle.normalized * 15f;
+		Vector3 offScreenPos = Random.insideUnitCircle.normalized * offScreenPointDistance;
 		t.DOMove (offScreenPos, planetScaleTime).SetEase (planetMoveOutEase);
 		yield return new WaitForSeconds (planetScaleTime);
 		// The ship counts as in space only after the planet has left the screen, so the cockpit
@@ -496,7 +496,7 @@ public class StarMap : MonoBehaviour {
 		guyState = GuyState.GoingToFaceoff;
 		Aud.Play2D (doorClip, doorVolume);
 		if (alienLeaderGO != null) Destroy (alienLeaderGO);
-		alienLeaderGO = Instantiate (species[destinationStar.speciesNum].leaderPrefab) as GameObject;
+		alienLeaderGO = Instantiate (species[destinationStar.speciesNum].leaderPrefab);
 		alienLeaderGO.transform.position = alienLeaderPivot.position;
 		alienMinions.color = species[destinationStar.speciesNum].skinColor;
 		Movement.entity.input = false;
@@ -514,7 +514,7 @@ public class StarMap : MonoBehaviour {
 		// parameter is set.
 		yield return null;
 		ani.SetInteger ("stride", 1);
-		UnityEngine.Camera.main.transform.DOMoveY (faceOffCamTarget.position.y, cameraTime);
+		Camera.main.transform.DOMoveY (faceOffCamTarget.position.y, cameraTime);
 		yield return new WaitForSeconds (strideTime);
 		ani.SetInteger ("stride", 0);
 		gettingOut = false;
@@ -538,7 +538,7 @@ public class StarMap : MonoBehaviour {
 		ani.SetBool ("outside", true);
 		yield return null;
 		ani.SetInteger ("stride", -1);
-		UnityEngine.Camera.main.transform.DOMoveY (0f, cameraTime);
+		Camera.main.transform.DOMoveY (0f, cameraTime);
 		yield return new WaitForSeconds (strideTime);
 		ani.SetInteger ("stride", 0);
 		yield return new WaitForSeconds (0.5f);
@@ -701,7 +701,6 @@ public class StarMap : MonoBehaviour {
 		StartCoroutine (ReturnToShip ());
 	}
 
-		//used
 		public static Color HSVToRGB(float H, float S, float V) {
 		if (S == 0f)
 			return new Color(V,V,V);
