@@ -23,8 +23,6 @@ public class CameraUtils : MonoBehaviour {
     /// The camera shows maxPixelHeight pixels at PPU pixels per unit; 10.7 with the defaults.
     /// </summary>
     private void UpdateCamera() {
-        float screenHeight = Screen.height ;
-
         // 根据目标屏幕高度及期望比例计算相机尺寸。
         float orthoSize = maxPixelHeight / PPU * 0.5f;
         Camera.main.orthographicSize = orthoSize;
